@@ -133,7 +133,7 @@ namespace Asiter
       /// Reads one asset; unknown child elements are skipped and empty ones leave the field at its
       /// default.
       /// </summary>
-      private Asset
+      internal Asset
       ReadAsset(XmlElement asset_node, Section parent_section)
       {
          Asset asset = new Asset();
