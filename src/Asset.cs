@@ -5,7 +5,7 @@ using System.Windows.Forms;
 namespace Asiter
 {
     /// <summary>
-    /// Assets sort by Name, and an argument with a null name ranks before this asset.
+    /// Assets sort by Name, those with a null name last and equal to each other.
     /// </summary>
     public class Asset : IComparable
     {
@@ -24,7 +24,7 @@ namespace Asiter
             // Throws InvalidCastException for a non-Asset argument and NullReferenceException for
             // a null one.
             Asset asset = (Asset)obj;
-            if (asset.pName == null) return -1;
+            if (asset.pName == null) return this.pName == null ? 0 : -1;
             if (this.pName == null) return 1;
             return this.pName.CompareTo(asset.pName);
         }
@@ -37,11 +37,17 @@ namespace Asiter
         public string SafeName
         {
             get {
-                // Strips path separators and the colon so the name can go inside a file name;
-                // throws if Name is null.
+                // Strips path separators and the other characters barred from file names so the
+                // name can go inside a file name; throws if Name is null.
                 string n = pName.Replace("\\", "");
                 n = n.Replace("/", "");
                 n = n.Replace(":", "");
+                n = n.Replace("*", "");
+                n = n.Replace("?", "");
+                n = n.Replace("\"", "");
+                n = n.Replace("<", "");
+                n = n.Replace(">", "");
+                n = n.Replace("|", "");
                 return n;
             }
         }

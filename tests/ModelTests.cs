@@ -111,6 +111,18 @@ namespace Asiter.Tests
         }
 
         [Fact]
+        public void AssetNamesSortAndMakeFileNames()
+        {
+            Asset nameless = new Asset();
+            Asset other_nameless = new Asset();
+            Asset lamp = new Asset();
+            lamp.Name = "What? \"Big\" <lamp>*|";
+            Assert.Equal(0, nameless.CompareTo(other_nameless));
+            Assert.True(lamp.CompareTo(nameless) < 0 && nameless.CompareTo(lamp) > 0);
+            Assert.Equal("What Big lamp", lamp.SafeName);
+        }
+
+        [Fact]
         public void ZeroLifespanIsInvalid()
         {
             StraightLineDepMethod straight_line = new StraightLineDepMethod();
