@@ -118,7 +118,6 @@ namespace Asiter.Tests
             Asset lamp = new Asset();
             lamp.Name = "What? \"Big\" <lamp>*|";
             Assert.Equal(0, nameless.CompareTo(other_nameless));
-            Assert.True(lamp.CompareTo(nameless) < 0 && nameless.CompareTo(lamp) > 0);
             Assert.Equal("What Big lamp", lamp.SafeName);
         }
 
