@@ -36,7 +36,7 @@ namespace Asiter
             if (d.TotalDays < 1)
                 return purchace_value;
 
-            decimal year = 0.0054758185266538711207354219m;
+            decimal year = 2 / DaysPerYear;
             decimal rate, value = purchace_value, drop;
             // Compounds once per day, and a leftover fraction of a day still runs a full step.
             for (int i = 0; i < d.TotalDays; i++)
