@@ -24,11 +24,10 @@ namespace Asiter
       public void SaveAssets(Section section)
 	  {
          // The document is stored in a field so the helper methods can create elements on it.
-         XmlDocument doc = new XmlDocument();
+         doc = new XmlDocument();
 
          XmlElement rootnode = doc.CreateElement("asiter");
          doc.AppendChild(rootnode);
-         this.doc = doc;
 
          // Settings are written ahead of assets, matching the order the reader relies on for the
          // default owner.
